@@ -706,6 +706,7 @@ public class GameManager : MonoBehaviour
         if (PhotonNetwork.isMasterClient)
         {
             StartCoroutine(endcheck());
+            StartCoroutine(TamadoCheck());
         }
 
         GetComponent<PhotonView>().RPC("CheckWin",PhotonTargets.All);

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class Szurkol : MonoBehaviour
+{
+    public AudioClip szurkolas;
+
+    public void szurkol()
+    {
+        GetComponent<AudioSource>().PlayOneShot(szurkolas);
+    }
+}
