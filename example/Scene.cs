@@ -1,5 +1,6 @@
 // The host's part: the match scene as the Unity scene holds it, and the engine's frame loop driven by input lines.
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using ControlFreak2;
@@ -63,9 +64,9 @@ public class Scene
         gm.offlineegyseg = new[] { "RedLandzsa0", "RedIjasz0" };
         foreach (FieldInfo f in typeof(GameManager).GetFields())
         {
-            if (f.FieldType.Name.StartsWith("List") && f.Name.EndsWith("List"))
+            if (f.GetValue(gm) is List<string> nevek && f.Name.EndsWith("List"))
             {
-                for (int i = 0; i < 3; i++) ((System.Collections.Generic.List<string>)f.GetValue(gm)).Add(f.Name.Replace("List", "") + i);
+                for (int i = 0; i < 3; i++) nevek.Add(f.Name.Replace("List", "") + i);
             }
             else if (f.GetValue(gm) != null || f.FieldType == typeof(string) || f.FieldType == typeof(string[]))
             {
