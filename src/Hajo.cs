@@ -22,10 +22,11 @@ public class Hajo : MonoBehaviour
 
     public void mountUtasok()
     {
+        GameManager gm = FindObjectOfType<GameManager>();
         foreach (PhotonView utas in utasok)
         {
             utas.transform.parent = transform;
-            FindObjectOfType<GameManager>().RegisterTamado(utas.viewID);
+            gm.RegisterTamado(utas.viewID);
         }
     }
 }
