@@ -3,19 +3,18 @@ using UnityEngine;
 public class EvezosAi : MonoBehaviour
 {
     public float sebesseg = 2;
-    bool evez;
+    Transform hajo;
 
     public void Elindul()
     {
         FindObjectOfType<GameManager>().RegisterEvezos(GetComponent<PhotonView>().viewID);
-        evez = true;
+        hajo = GetComponentInParent<Hajo>().transform;
     }
 
     void Update()
     {
-        if (evez)
+        if (hajo != null)
         {
-            Transform hajo = GetComponentInParent<Hajo>().transform;
             hajo.position += hajo.forward * sebesseg * Time.deltaTime;
         }
     }
