@@ -11,16 +11,18 @@ public class Scene
 {
     public GameManager gm;
     public PhotonPlayer kek = new PhotonPlayer("Kek");
+    public PhotonPlayer piros = new PhotonPlayer("Piros");
 
-    // mode: offline, online (the local red master with a remote blue player) or none (not connected).
+    // mode: offline, online (the local red master with a remote blue player), client (the local blue player with the
+    // remote red master) or none (not connected).
     public Scene(string mode)
     {
         Engine.Reset();
         PhotonNetwork.offlineMode = mode == "offline";
-        PhotonNetwork.inRoom = mode == "online";
-        PhotonNetwork.player = new PhotonPlayer("Piros");
-        PhotonNetwork.masterClient = mode == "online" ? PhotonNetwork.player : null;
-        PhotonNetwork.otherPlayers = mode == "online" ? new[] { kek } : new PhotonPlayer[0];
+        PhotonNetwork.inRoom = mode == "online" || mode == "client";
+        PhotonNetwork.player = mode == "client" ? kek : piros;
+        PhotonNetwork.masterClient = PhotonNetwork.inRoom ? piros : null;
+        PhotonNetwork.otherPlayers = mode == "online" ? new[] { kek } : mode == "client" ? new[] { piros } : new PhotonPlayer[0];
         PhotonNetwork.PrefabPool = new Prefabok();
 
         GameObject kamera = new GameObject("Main Camera") { tag = "MainCamera" };

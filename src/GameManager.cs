@@ -709,12 +709,12 @@ public class GameManager : MonoBehaviour
             StartCoroutine(TamadoCheck());
         }
 
-        GetComponent<PhotonView>().RPC("CheckWin",PhotonTargets.All);
+        GetComponent<PhotonView>().RPC("CheckWin",PhotonTargets.MasterClient);
     }
 
     IEnumerator endcheck() {
         yield return new WaitForSeconds(60);
-        GetComponent<PhotonView>().RPC("checkEnd",PhotonTargets.All);
+        GetComponent<PhotonView>().RPC("checkEnd",PhotonTargets.MasterClient);
     }
 
     [PunRPC]
@@ -808,7 +808,7 @@ public class GameManager : MonoBehaviour
         }
         if (chck)
         {
-            GetComponent<PhotonView>().RPC("CheckWin", PhotonTargets.All);
+            GetComponent<PhotonView>().RPC("CheckWin", PhotonTargets.MasterClient);
         }
 
     }
@@ -859,7 +859,7 @@ public class GameManager : MonoBehaviour
     {
         while (true) {
             yield return new WaitForSeconds(2);
-            GetComponent<PhotonView>().RPC("checkTamadok", PhotonTargets.All);
+            GetComponent<PhotonView>().RPC("checkTamadok", PhotonTargets.MasterClient);
         }
     }
 
@@ -904,7 +904,7 @@ public class GameManager : MonoBehaviour
             }
 
         }
-        else
+        else if (Red.Count > Blue.Count)
         {
             if (!vaneredmeny && !voltwin)
             {
@@ -919,6 +919,22 @@ public class GameManager : MonoBehaviour
                     GetComponent<PhotonView>().RPC("OfflineWinScreen", PhotonTargets.All, "Defeat");
                 }
                 Debug.Log("rednyert//master");
+                vaneredmeny = true;
+            }
+
+        }
+        else
+        {
+            if (!vaneredmeny && !voltwin)
+            {
+                if (!PhotonNetwork.offlineMode)
+                {
+                    GetComponent<PhotonView>().RPC("WinScreen", PhotonTargets.All, "nobody");
+                }
+                else
+                {
+                    GetComponent<PhotonView>().RPC("OfflineWinScreen", PhotonTargets.All, "tie");
+                }
                 vaneredmeny = true;
             }
 

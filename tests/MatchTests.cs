@@ -195,13 +195,16 @@ public class MatchTests
     }
 
     [Fact]
-    public void After_60_seconds_the_larger_side_wins()
+    public void After_60_seconds_the_larger_side_wins_and_equal_sides_tie()
     {
         Scene s = Battle();
         s.Run("wait 59");
         Assert.False(s.gm.wincanvas.activeSelf);
         s.Run("wait 1");
         Assert.Equal("DEFEAT", s.gm.wintxt.text);
+
+        s = Placing("click -30 0", "press HajokleteszVege", "click -30 0", "click -30 0", "press KorValt", "wait 60");
+        Assert.Equal("TIE", s.gm.wintxt.text);
     }
 
     [Fact]
@@ -218,6 +221,15 @@ public class MatchTests
         Assert.Null(SceneManager.loadedScene);
         s.Run("wait 5");
         Assert.Equal(0, SceneManager.loadedScene);
+
+        // The blue client leaves the result and the gold to the master.
+        s = Play("client", "wait 0.1");
+        s.gm.SetNevek(s.piros, s.kek);
+        foreach (string line in new[] { "rpc manager mostEnJovok", "key Tab", "click -30 0", "press HajokleteszVege", "click -30 0", "press KorValt", "rpc manager rpstart" })
+            s.Run(line);
+        Assert.True(s.gm.gamestarted);
+        Assert.False(s.gm.wincanvas.activeSelf);
+        Assert.Equal(150, PlayerPrefs.GetInt("gold"));
     }
 
     [Fact]
