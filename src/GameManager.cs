@@ -380,7 +380,7 @@ public class GameManager : MonoBehaviour
                                     if (!van)
                                     {
                                         if (hajoleteheto[selectedUnit] > 0) {
-                                            GameObject x = PhotonNetwork.Instantiate(redJarmu[selectedUnit][placei], new Vector3(hit.point.x, 15.8f, hit.point.z), Quaternion.Euler(0, -90, 0), 0);
+                                            PhotonNetwork.Instantiate(redJarmu[selectedUnit][placei], new Vector3(hit.point.x, 15.8f, hit.point.z), Quaternion.Euler(0, -90, 0), 0);
                                             leteheto--;
                                             letehetoFrissit(leteheto);
                                             placei++;
@@ -421,7 +421,7 @@ public class GameManager : MonoBehaviour
                                     if (!van)
                                     {
                                         if (hajoleteheto[selectedUnit] > 0) {
-                                            GameObject x = PhotonNetwork.Instantiate(blueJarmu[selectedUnit][placei], new Vector3(hit.point.x, 15.8f, hit.point.z), Quaternion.Euler(0, 90, 0), 0);
+                                            PhotonNetwork.Instantiate(blueJarmu[selectedUnit][placei], new Vector3(hit.point.x, 15.8f, hit.point.z), Quaternion.Euler(0, 90, 0), 0);
                                             leteheto--;
                                             letehetoFrissit(leteheto);
                                             placei++;
