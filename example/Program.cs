@@ -1,4 +1,4 @@
-// The start: builds the match scene from the first line of FILE (mode offline|online|client|none), then plays its other lines,
+// Builds the match scene from the first line of FILE (mode offline|online|client|none), then plays its other lines,
 // one frame each, printing a status line after each.
 using System;
 using System.IO;

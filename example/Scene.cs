@@ -1,4 +1,4 @@
-// The host's part: the match scene as the Unity scene holds it, and the engine's frame loop driven by input lines.
+// The match scene as the Unity scene holds it, and the engine's frame loop driven by input lines.
 using System;
 using System.Collections.Generic;
 using System.Linq;

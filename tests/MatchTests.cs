@@ -1,4 +1,4 @@
-// The jobs of the match scene, played through GameManager in the scene that the example builds.
+// What the match scene does, played through GameManager in the scene that the example builds.
 using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
